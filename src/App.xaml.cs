@@ -10,10 +10,15 @@ using Microsoft.AppCenter.Crashes;
 
 namespace RALVONO.Mobile
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         public static Event ActiveEvent { get; set; }
+
+        /// <summary>
+        /// Set once the filter page's Done was used; the event list sends the filter's values only
+        /// then.
+        /// </summary>
+        public static bool IsFilterApplied { get; set; }
 
         public App()
         {

@@ -1,10 +1,8 @@
 using System;
 using Acr.UserDialogs;
-using RALVONO.Mobile.Behaviours;
 using RALVONO.Mobile.Controls.CsControls;
 using RALVONO.Mobile.Helpers.GrialHelpers;
 using RALVONO.Mobile.Models.DbModels;
-using RALVONO.Mobile.Resx;
 using RALVONO.Mobile.ViewModels.ControlsViewModels;
 using RALVONO.Mobile.Views.CSPages;
 using Xamarin.Forms;

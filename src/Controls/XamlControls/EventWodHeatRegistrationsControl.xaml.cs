@@ -23,7 +23,7 @@ namespace RALVONO.Mobile.Controls.XamlControls
         {
             var item = e.Item as WODHeatEventRigistration;
             // Tapping a row opens that entry's account profile as a modal page.
-            await Navigation.PushModalAsync(Helper.CreatePage(new UserAccountControl(item.AccountId)));
+            await Navigation.PushModalAsync(App.CreatePage(new UserAccountControl(item.AccountId)));
         }
     }
 }

@@ -1,8 +1,3 @@
-using RALVONO.Database;
-using RALVONO.Database.Enums;
-using RALVONO.Database.Models;
-using RALVONO.Mobile.Controls.CsControls.BorderControl;
-using RALVONO.Mobile.Helpers.GrialHelpers.PriceHelpers;
 using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.ViewModels.ControlsViewModels;
 using RALVONO.Mobile.Views.CSPages;

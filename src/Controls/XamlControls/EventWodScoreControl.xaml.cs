@@ -1,11 +1,9 @@
 using RALVONO.Mobile.Controls.CsControls;
-using RALVONO.Mobile.Events;
 using RALVONO.Mobile.Helpers.GrialHelpers;
 using RALVONO.Mobile.Models;
 using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.ViewModels.ControlsViewModels;
 using RALVONO.Mobile.Views.CSPages;
-using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
-using RALVONO.Mobile.Resx;
 using Microsoft.AppCenter.Crashes;
 
 namespace RALVONO.Mobile.Controls.XamlControls

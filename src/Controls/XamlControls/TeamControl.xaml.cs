@@ -9,6 +9,7 @@ namespace RALVONO.Mobile.Controls.XamlControls
 		public TeamControl (RALVONO.Mobile.Models.DbModels.WOD wod)
 		{
 			InitializeComponent ();
+			BindingContext = new RALVONO.Mobile.ViewModels.ControlsViewModels.EventWodViewModel(Navigation, wod);
 			
 			// The page is shown modally, so Close pops the modal stack rather than the navigation
 			// stack.

@@ -43,13 +43,15 @@ namespace RALVONO.Mobile.Models.DbModels
 
     /// <summary>
     /// AdminOnly, AppJudge and SelfScore are numbered 0, 1 and 2 by position, so reordering them
-    /// changes stored values.
+    /// changes stored values; JudgeAdmin and Closed follow as 3 and 4.
     /// </summary>
     public enum ScoringRules
     {
         AdminOnly,
         AppJudge,
         SelfScore,
+        JudgeAdmin,
+        Closed,
     }
 
     public enum SocialNetwork

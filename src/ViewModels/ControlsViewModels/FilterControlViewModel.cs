@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using RALVONO.Mobile.Helpers;
 using RALVONO.Mobile.Helpers.Base;
-using RALVONO.Mobile.Messages;
 using Xamarin.Forms;
 
 namespace RALVONO.Mobile.ViewModels.ControlsViewModels

@@ -1,11 +1,9 @@
 using Acr.UserDialogs;
-using RALVONO.Mobile.Controls.DynamicViewsV2;
 using RALVONO.Mobile.Enums;
 using RALVONO.Mobile.Helpers;
 using RALVONO.Mobile.Helpers.Base;
 using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.Models.ViewModels;
-using RALVONO.Mobile.Pages.TabbedPages;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;
@@ -79,6 +77,21 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
 
                 IsBusy = false;
             }));
+
+        private bool _listViewBusy;
+        public bool ListViewBusy
+        {
+            get => _listViewBusy;
+            set => SetProperty(ref _listViewBusy, value);
+        }
+
+        ICommand _refreshCommand;
+        public ICommand RefreshCommand => _refreshCommand ?? (_refreshCommand = new Command(() =>
+        {
+            ListViewBusy = true;
+            LoadRegistrationsCommand.Execute(null);
+            ListViewBusy = false;
+        }));
 
         ICommand _facebookCommand;
         public ICommand FacebookCommand => _facebookCommand ?? (_facebookCommand = new Command(() =>

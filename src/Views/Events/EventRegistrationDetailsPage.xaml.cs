@@ -1,10 +1,12 @@
-using RALVONO.Mobile.Constants;
+using System;
+using System.Linq;
+using Acr.UserDialogs;
 using RALVONO.Mobile.Controls.CsControls;
 using RALVONO.Mobile.Controls.XamlControls;
+using RALVONO.Mobile.Helpers;
 using RALVONO.Mobile.Interfaces;
-using RALVONO.Mobile.Interfaces.Services;
 using RALVONO.Mobile.Models;
-using RALVONO.Mobile.Services;
+using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.Views.CSPages;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -13,8 +15,72 @@ using Xamarin.Forms.Xaml;
 
 namespace RALVONO.Mobile.Views.Events
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventRegistrationDetailsPage : BaseContentPage
     {
+        private readonly EventRegistration _registration;
+
+        /// <summary>
+        /// Shows the registration with the wods of its category and its members.
+        /// </summary>
+        public EventRegistrationDetailsPage(EventRegistration registration)
+        {
+            InitializeComponent();
+            _registration = registration;
+            BindingContext = registration;
+            Title = registration.EventName;
+            WodsListView.ItemTemplate = new DataTemplate(CreateWodCell);
+            MembersListView.ItemTemplate = new DataTemplate(CreateParticipantCell);
+            LoadWods();
+        }
+
+        /// <summary>
+        /// The account whose wods and scores this page shows: the user's own entry.
+        /// </summary>
+        private string AccountId => _registration.EventIndividual?.AccountId ?? Settings.UserId;
+
+        private async void LoadWods()
+        {
+            try
+            {
+                LoadingControl.IsVisible = true;
+                var wods = await Helper.GetUserWods(_registration.EventId, false, AccountId);
+                WodsListView.ItemsSource = wods.OrderBy(r => r.StartDate).ToList();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+                UserDialogs.Instance.Toast("Error loading Wods please go back and try again.", TimeSpan.FromSeconds(5));
+            }
+
+            LoadingControl.IsVisible = false;
+        }
+
+        private async void WodsListView_OnItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            await Navigation.PushModalAsync(App.CreatePage(new EventWodScoreControl(e.Item as WOD, AccountId)));
+        }
+
+        private async void EditButton_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(App.CreatePage(new RegisterEditEventControl(true, _registration.EventIndividual)));
+        }
+
+        private async void InviteButton_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(App.CreatePage(new SendInviteEventControl(_registration)));
+        }
+
+        private async void QRButton_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushModalAsync(App.CreatePage(new EventQRControl(_registration.EventName, true, _registration.EventRegistrationId)));
+        }
+
+        private async void ResultsButton_OnClicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new EventWodHeatRegistrationsControl(null, null, _registration));
+        }
+
         /// <summary>
         /// Builds the list cell for a workout, with its name and a hint to open its score
         /// </summary>

@@ -1,7 +1,5 @@
 using RALVONO.Mobile.Controls.XamlControls;
 using RALVONO.Mobile.Models.DbModels;
-using RALVONO.Mobile.Renderers;
-using RALVONO.Mobile.Utilities;
 using RALVONO.Mobile.ViewModels.Events;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

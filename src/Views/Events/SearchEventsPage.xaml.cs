@@ -73,12 +73,12 @@ namespace RALVONO.Mobile.Views.Events
             {
                 // Reads App.ActiveEvent when the message arrives, so an event must have been
                 // tapped since the page last appeared.
-                await Navigation.PushModalAsync(Helper.CreatePage(new RegisterEventControl(App.ActiveEvent.Name, true, App.ActiveEvent)
+                await Navigation.PushModalAsync(App.CreatePage(new RegisterEventControl(App.ActiveEvent.Name, true, App.ActiveEvent)
                     .WithinNavigationPage()));
             });
             MessagingCenter.Subscribe<Messages>(this, "OpenInvitationEvent", async (message) =>
             {
-                await Navigation.PushModalAsync(Helper.CreatePage(new EventInvitationsControl().WithinNavigationPage()));
+                await Navigation.PushModalAsync(App.CreatePage(new EventInvitationsControl().WithinNavigationPage()));
             });
             MessagingCenter.Subscribe<Messages>(this, "RefreshEvents", (message) =>
             {

@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
+using System.Net;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
-using RALVONO.Mobile.Constants;
 using RALVONO.Mobile.Controls.CsControls;
 using RALVONO.Mobile.Controls.XamlControls;
 using RALVONO.Mobile.Helpers;
@@ -12,6 +12,7 @@ using RALVONO.Mobile.Models.AppModels;
 using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.ViewModels.Events;
 using RALVONO.Mobile.Views.CSPages;
+using Message = RALVONO.Mobile.Models.AppModels.Messages;
 
 namespace RALVONO.Mobile.Views.Events
 {
@@ -42,12 +43,23 @@ namespace RALVONO.Mobile.Views.Events
             {
                 MapStackLayout.Children.Add(EventMap);
             }
+            // The handler is registered only while the page is shown. Unsubscribing on
+            // disappearing stops hidden pages from reacting and keeps the message hub from holding
+            // this page.
+            MessagingCenter.Subscribe<Message>(this, "PopupPageClosed", message => { VisionProtection(); });
+            // The venue asks for the map page through this message while the page is shown.
+            MessagingCenter.Subscribe<Messages>(this, "showmappin", message =>
+            {
+                var @event = ((SingleEventDetailsViewModel)BindingContext).Event;
+                Navigation.PushAsync(new MapControl(@event.Name, @event.Venue, @event.Longitude, @event.Latitude));
+            });
         }
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
             // Clears the showmappin subscription each time the page leaves view.
             MessagingCenter.Unsubscribe<Messages>(this, "showmappin");
+            MessagingCenter.Unsubscribe<Message>(this, "PopupPageClosed");
         }
         public SingleEventDetailsPage(Event eEvent)
         {
@@ -66,6 +78,9 @@ namespace RALVONO.Mobile.Views.Events
             {
                 EventMap.Pins.Clear();
             };
+            SetupEventInfo(customEvent);
+            LeaderboardListView.ItemTemplate = new DataTemplate(CreateRankingCell);
+            ScheduleListView.ItemTemplate = CreateNameItemTemplate();
             try
             {
                 var longitude = customEvent.Longitude;
@@ -83,15 +98,263 @@ namespace RALVONO.Mobile.Views.Events
             }
         }
         
-        private Grid MyGrid;
-        private ParallaxScrollView MainScrollView;
-        private CachedImage Logo;
-        private Label EventName;
-        private StackLayout detailsStackLayout;
-        private StackLayout addressStackLayout;
-        private StackLayout MapStackLayout;
-        private Picker IndividualAgePicker;
-        private SearchBar SearchBar;
+        /// <summary>
+        /// Reloads the event shown, with the user's registration state.
+        /// </summary>
+        private void RefreshEvent(Event eEvent)
+        {
+            ((SingleEventDetailsViewModel)BindingContext).LoadEventCommand.Execute(null);
+        }
+
+        public void SetupEventInfo(Event eEvent)
+        {
+            var eventImage = eEvent.EventImage;
+            // Byte arrays shorter than five bytes are treated as no picture, so the bundled
+            // default cover is shown instead.
+            if (eventImage == null || eventImage.Length < 5)
+            {
+                Logo.LoadingPlaceholder = "RALVONO.Mobile.Resources.DefaultImages.EventCoverImage.png";
+                Logo.Source = ImageSource.FromResource("RALVONO.Mobile.Resources.DefaultImages.EventCoverImage.png");
+            }
+            else
+            {
+                var imageBytes = eventImage;
+                if (imageBytes != null)
+                {
+                    Logo.LoadingPlaceholder = "RALVONO.Mobile.Resources.DefaultImages.EventCoverImage.png";
+                    // The factory builds a fresh stream on every call, so the image loader can
+                    // read the bytes again whenever it reloads the source.
+                    Logo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
+                }
+            }
+
+            App.ActiveEvent = eEvent;
+            EventName.Text = eEvent.Name;
+            detailsStackLayout.IsVisible = false;
+            
+
+            if (string.IsNullOrEmpty(eEvent.Venue))
+            {
+                addressStackLayout.IsVisible = false;
+                MapStackLayout.IsVisible = false;
+            }
+            else
+            {
+                double latitude;
+                double longitude;
+
+                // If either coordinate is missing, the map centres on and pins 0,0, while the pin
+                // still carries the venue text.
+                if (eEvent.Latitude == null || eEvent.Longitude == null)
+                {
+                    latitude = 0;
+                    longitude = 0;
+                }
+                else
+                {
+                   latitude = (double)eEvent.Latitude;
+                   longitude = (double)eEvent.Longitude;
+                }
+                
+                // The region spans half a degree of latitude and half a degree of longitude around
+                // the venue.
+                double latlongdeg = 0.5;
+                EventMap.MoveToRegion(new MapSpan(new Position(latitude, longitude), latlongdeg, latlongdeg));
+
+                var pin = new Pin { Address = eEvent.Venue, Label = eEvent.Name, Position = new Position(latitude, longitude) };
+                EventMap.Pins.Add(pin);
+
+                pin.Clicked += (sender, args) =>
+                {
+                    // The maps link is built from the venue when the pin is tapped. Platforms
+                    // other than these three do nothing.
+                    switch (Device.RuntimePlatform)
+                    {
+                        case Device.iOS:
+                            Device.OpenUri(new Uri("http://maps.apple.com/?q=" + WebUtility.UrlEncode(App.ActiveEvent.Venue)));
+                            break;
+                        case Device.Android:
+                            Device.OpenUri(new Uri("geo:0,0?q=" + WebUtility.UrlEncode(App.ActiveEvent.Venue)));
+                            break;
+                        case Device.UWP:
+                            Device.OpenUri(new Uri("bingmaps:?where=" + Uri.EscapeDataString(App.ActiveEvent.Venue)));
+                            break;
+                    }
+                };
+            }
+
+            IndividualAgePicker.IsVisible = false;
+            SearchBar.IsVisible = false;
+            SearchBar.IsEnabled = false;
+        }
+
+        private int mode = 0;
+        /// <summary>
+        /// Each popup-closed signal flips the background. The first switches to the warm colour and
+        /// the second restores the default, so mode only ever rests at 0 or 1.
+        /// </summary>
+        private void VisionProtection()
+        {
+            mode += 1;
+
+            if (mode == 1)
+            {
+                MyGrid.BackgroundColor = Color.FromHex("#FDF4E0");
+                MainScrollView.BackgroundColor = Color.FromHex("#FDF4E0");
+            }
+            else
+            {
+                MyGrid.BackgroundColor = Color.FromHex("#DDE4EA"); ;
+                MainScrollView.BackgroundColor = Color.FromHex("#DDE4EA");
+                mode = 0;
+            }
+        }
+
+        /// <summary>
+        /// Builds one participant row as three columns: place at a fixed 50, name taking the
+        /// remaining width, and score at a fixed 60. All text comes from bindings, so one template
+        /// serves every item.
+        /// </summary>
+        private ViewCell CreateRankingCell()
+        {
+            var grid = new Grid();
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(60) });
+
+            var placeLayout = new StackLayout { Margin = new Thickness(5) };
+            Grid.SetColumn(placeLayout, 0);
+            var placeLabel = new Label
+            {
+                FontFamily = FindStaticResource<string>("SectionLabelFontFamily"),
+                FontSize = FindStaticResource<double>("TitleFontSize"),
+                FontAttributes = FontAttributes.Bold,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            placeLabel.SetBinding(Label.TextProperty, "Place");
+            placeLayout.Children.Add(placeLabel);
+            grid.Children.Add(placeLayout);
+
+            var personLayout = new StackLayout { Margin = new Thickness(5) };
+            Grid.SetColumn(personLayout, 1);
+            var personGrid = new Grid();
+            // The auto-width column fits the 50-wide avatar plus its margin, and the name fills
+            // what is left.
+            personGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            personGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            var avatar = new VectorOrImageControl
+            {
+                Margin = new Thickness(3),
+                HeightRequest = 50,
+                WidthRequest = 50,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Grid.SetColumn(avatar, 0);
+            avatar.SetBinding(VectorOrImageControl.ImageUrlProperty, "ImageUrl");
+            // IsImage chooses between showing the picture from ImageUrl and the Initials text, so
+            // all three bindings must stay on the same item.
+            avatar.SetBinding(VectorOrImageControl.IsImageProperty, "IsImage");
+            avatar.SetBinding(VectorOrImageControl.TextProperty, "Initials");
+            avatar.SetValue(VectorOrImageControl.LabelFontSizeProperty, 14d);
+            // A dynamic resource, unlike the static lookups for fonts, so a later change to
+            // PrimaryColor recolours avatars that already exist.
+            avatar.SetDynamicResource(VectorOrImageControl.ContentColorProperty, "PrimaryColor");
+            personGrid.Children.Add(avatar);
+
+            var nameLabel = new Label
+            {
+                FontFamily = FindStaticResource<string>("SectionLabelFontFamily"),
+                FontSize = FindStaticResource<double>("BaseFontSize"),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            Grid.SetColumn(nameLabel, 1);
+            nameLabel.SetBinding(Label.TextProperty, "DisplayName");
+            personGrid.Children.Add(nameLabel);
+
+            personLayout.Children.Add(personGrid);
+            grid.Children.Add(personLayout);
+
+            var scoreLayout = new StackLayout { Margin = new Thickness(5) };
+            Grid.SetColumn(scoreLayout, 2);
+            var scoreLabel = new Label
+            {
+                FontFamily = FindStaticResource<string>("SectionLabelFontFamily"),
+                FontSize = FindStaticResource<double>("BaseFontSize"),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            };
+            scoreLabel.SetBinding(Label.TextProperty, "Score");
+            scoreLayout.Children.Add(scoreLabel);
+            grid.Children.Add(scoreLayout);
+
+            return new ViewCell { View = grid };
+        }
+
+        /// <summary>
+        /// Looks a key up in this page's own resources first, then in the application resources, so
+        /// a page-level entry overrides an app-wide one. The value is cast straight to T, so a key
+        /// holding another type throws InvalidCastException.
+        /// </summary>
+        private T FindStaticResource<T>(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+            {
+                return (T)value;
+            }
+
+            // If the key is in neither dictionary, the application indexer throws rather than
+            // returning a default.
+            return (T)Application.Current.Resources[key];
+        }
+
+        /// <summary>
+        /// Each row gets a 5:1 star split, so the name column takes five sixths of the width and
+        /// the second column is left empty.
+        /// </summary>
+        private DataTemplate CreateNameItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid();
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(5, GridUnitType.Star) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+
+                var nameLabel = new Label
+                {
+                    FontFamily = (string)FindResource("SectionLabelFontFamily"),
+                    FontSize = (double)FindResource("TitleFontSize"),
+                    HorizontalOptions = LayoutOptions.FillAndExpand
+                };
+                nameLabel.SetBinding(Label.TextProperty, "Name");
+
+                var stack = new StackLayout { Margin = new Thickness(10) };
+                stack.Children.Add(nameLabel);
+                Grid.SetColumn(stack, 0);
+                grid.Children.Add(stack);
+
+                return new ViewCell { View = grid };
+            });
+        }
+
+        /// <summary>
+        /// Looks in the page's own resources first, then the application's, and returns null when
+        /// neither holds the key.
+        /// </summary>
+        private object FindResource(string key)
+        {
+            object value;
+            if (Resources != null && Resources.TryGetValue(key, out value))
+            {
+                return value;
+            }
+
+            Application.Current.Resources.TryGetValue(key, out value);
+            return value;
+        }
         private void CachedImage_OnError(object sender, FFImageLoading.Forms.CachedImageEvents.ErrorEventArgs e)
         {
             var cachedImage = ((CachedImage)sender);
@@ -105,7 +368,7 @@ namespace RALVONO.Mobile.Views.Events
         {
             var item = e.Item as Leaderboard;
             // The athlete's account opens modally, outside the current navigation stack.
-            await Navigation.PushModalAsync(Helpers.Helper.CreatePage(new UserAccountControl(item.AccountId)));
+            await Navigation.PushModalAsync(App.CreatePage(new UserAccountControl(item.AccountId)));
         }
         private async void ScheduleListView_OnItemTapped(object sender, ItemTappedEventArgs e)
         {
