@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using PhoneStandIn;
 using RALVONO.Host;
@@ -29,19 +30,14 @@ namespace RALVONO.Tests
             Server = ServersStandIn.Start(seedPath ?? Path.Combine(Root, "stubs", "Servers", "seed.json"));
             Environment.SetEnvironmentVariable("RALVONO_SERVER_URL", Server.BaseUrl);
             Folder = Path.Combine(Path.GetTempPath(), "ralvono-tests", Guid.NewGuid().ToString("N"));
+            // A new app process starts without a filter applied.
+            RALVONO.Mobile.App.IsFilterApplied = false;
             Screen = PhoneProject.Start(Folder);
         }
 
-        public static string Root
-        {
-            get
-            {
-                var folder = AppContext.BaseDirectory;
-                while (!File.Exists(Path.Combine(folder, "RALVONO.sln")))
-                    folder = Path.GetDirectoryName(folder);
-                return folder;
-            }
-        }
+        public static string Root => RootOf();
+
+        private static string RootOf([CallerFilePath] string path = "") => Path.GetDirectoryName(Path.GetDirectoryName(path));
 
         public ServersStandIn Server { get; }
 
@@ -59,6 +55,7 @@ namespace RALVONO.Tests
         public void Restart()
         {
             Screen.Do("q");
+            RALVONO.Mobile.App.IsFilterApplied = false;
             Screen = PhoneProject.Start(Folder);
         }
 

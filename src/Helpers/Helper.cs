@@ -122,8 +122,9 @@ namespace RALVONO.Mobile.Helpers
         public static Task NavigateAfterLogin(INavigation navigation, Event @event)
         {
             MessagingCenter.Send(new Messages(), "RefreshEvents");
+            // The sign-in page is closed by now, so its navigation no longer reaches the screen.
             if (@event == null)
-                return OpenProfile(navigation);
+                return OpenProfile(Application.Current.MainPage.Navigation);
 
             App.ActiveEvent = @event;
             MessagingCenter.Send(new Messages(), "OpenRegisterEvent");

@@ -131,6 +131,9 @@ public sealed partial class Screen
             case Switch sw:
                 Add($"switch: {(sw.IsToggled ? "on" : "off")}", sw);
                 return;
+            case Slider slider:
+                Add($"slider: {slider.Value} ({slider.Minimum} to {slider.Maximum})", slider);
+                return;
             case CheckBox box:
                 Add($"check: {(box.IsChecked ? "[x]" : "[ ]")}", box);
                 return;

@@ -55,7 +55,8 @@ public sealed partial class Screen
     private const string Help = @"commands (N: the number shown in [ ]):
   t N          tap (button, toolbar item, row, tappable label/image/area, pin, link;
                on an entry: the done key; on a search bar: search)
-  y N text     type into an entry/editor/search bar (no text empties it)
+  y N text     type into an entry/editor/search bar (no text empties it), or a number
+               into a slider
   p N index    pick in a picker         d N yyyy-MM-dd   set a date picker
   s N          toggle a switch/check    r [N]            pull list N to refresh
   tab N        show tab N               b                back
@@ -189,6 +190,9 @@ public sealed partial class Screen
                 break;
             case ("y", InputView input):
                 input.Text = rest;
+                break;
+            case ("y", Slider slider):
+                slider.Value = double.Parse(rest.Trim(), System.Globalization.CultureInfo.InvariantCulture);
                 break;
             case ("p", Picker picker):
                 picker.SelectedIndex = int.Parse(rest.Trim());

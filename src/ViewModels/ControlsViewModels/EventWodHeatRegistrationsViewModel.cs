@@ -68,8 +68,10 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
             get => _orderByPicker;
             set
             {
-                SetProperty(ref _orderByPicker, value);
-                SetObservableList();
+                // The picker's binding writes the same value back on load, before a registration's
+                // results have arrived; only a real change sorts again.
+                if (SetProperty(ref _orderByPicker, value))
+                    SetObservableList();
             }
         }
 

@@ -18,7 +18,7 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
 
         private double _radius = Settings.Radius;
         private string _radiusText;
-        private string _searchTerm;
+        private string _searchTerm = Settings.SearchTerm;
         private DateTime _endDateTime = Settings.EndDateTime;
         private DateTime _startDateTime = Settings.StartDateTime;
         private ICommand _resetFiltersCommand;

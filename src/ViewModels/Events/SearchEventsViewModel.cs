@@ -33,8 +33,9 @@ namespace RALVONO.Mobile.ViewModels.Events
         {
             _navigation = navigation;
 
-            // Done on the filter page sends this once the new values are stored.
-            MessagingCenter.Subscribe<MessagingService>(this, "filter", message => LoadEventsCommand.Execute(null));
+            // Done on the filter page sends this before it marks the filter applied, so the reload
+            // waits for Done to finish.
+            MessagingCenter.Subscribe<MessagingService>(this, "filter", message => Device.BeginInvokeOnMainThread(() => LoadEventsCommand.Execute(null)));
 
             LoadEventsCommand.Execute(null);
         }

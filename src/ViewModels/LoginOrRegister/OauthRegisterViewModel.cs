@@ -45,7 +45,7 @@ namespace RALVONO.Mobile.ViewModels.LoginOrRegister
         {
             try
             {
-                if (string.IsNullOrEmpty(RegisterModel.Email.Trim()) || string.IsNullOrEmpty(RegisterModel.FirstName) ||
+                if (string.IsNullOrWhiteSpace(RegisterModel.Email) || string.IsNullOrEmpty(RegisterModel.FirstName) ||
                     string.IsNullOrEmpty(RegisterModel.LastName) || string.IsNullOrEmpty(RegisterModel.PhoneNumber) ||
                     !RegisterModel.DateOfBirth.HasValue)
                 {

@@ -20,6 +20,7 @@ namespace RALVONO.Mobile.Views.Events
             InitializeComponent();
             App.ActiveEvent = null;
             BindingContext = new SearchEventsViewModel(Navigation);
+            PreparePage();
         }
 
         protected override void OnAppearing()
@@ -30,7 +31,6 @@ namespace RALVONO.Mobile.Views.Events
                 // Cleared on each appearance so a selection made before leaving the page does not
                 // carry over.
                 App.ActiveEvent = null;
-                PreparePage();
             }
             catch (Exception ex)
             {
