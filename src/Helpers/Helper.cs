@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Acr.UserDialogs;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json.Linq;
 using RALVONO.Mobile.Controls.XamlControls;
@@ -147,12 +148,20 @@ namespace RALVONO.Mobile.Helpers
         /// </summary>
         public static async Task ScanRegistration(INavigation navigation)
         {
-            var code = await DependencyService.Get<IQRImplementation>().ScanAsync();
-            if (string.IsNullOrEmpty(code))
-                return;
+            try
+            {
+                var code = await DependencyService.Get<IQRImplementation>().ScanAsync();
+                if (string.IsNullOrEmpty(code))
+                    return;
 
-            var registration = JsonHelper.Deserialize<EventRegistration>(code);
-            await navigation.PushModalAsync(App.CreatePage(new EventWodListControl(registration.EventId, registration.AccountId)));
+                var registration = JsonHelper.Deserialize<EventRegistration>(code);
+                await navigation.PushModalAsync(App.CreatePage(new EventWodListControl(registration.EventId, registration.AccountId)));
+            }
+            catch (Exception e)
+            {
+                LogError("ScanRegistration", e);
+                UserDialogs.Instance.Toast("This code could not be read.", TimeSpan.FromSeconds(5));
+            }
         }
 
         public static bool ValidateEmail(string email)

@@ -81,15 +81,7 @@ namespace RALVONO.Mobile.ViewModels.Events
 
         public ICommand QRCommand => _qrCommand ?? (_qrCommand = new Command(async () =>
         {
-            try
-            {
-                await Helper.ScanRegistration(_navigation);
-            }
-            catch (Exception e)
-            {
-                Helper.LogError("QRCommand", e);
-                UserDialogs.Instance.Toast("This code could not be read.", TimeSpan.FromSeconds(5));
-            }
+            await Helper.ScanRegistration(_navigation);
         }));
 
         public ICommand ProfileCommand => _profileCommand ?? (_profileCommand = new Command(async () =>
