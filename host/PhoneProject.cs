@@ -1,7 +1,8 @@
 // The start program, in place of the phone's own project (the Android head): the app's platform
 // services. IFileData: real text files in the local app folder; IAnalyticsImplementation: hands
 // events to the analytics stand-in; IQRImplementation: the camera's stand-in, which asks for the
-// scanned code's text on the text screen.
+// scanned code's text on the text screen; ICameraImplementation: the camera's stand-in, which asks
+// for a picture file's path on the text screen.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,6 +24,7 @@ namespace RALVONO.Host
             DependencyService.RegisterSingleton<IFileData>(new FileData(appFolder));
             DependencyService.RegisterSingleton<IAnalyticsImplementation>(new AnalyticsImplementation());
             DependencyService.RegisterSingleton<IQRImplementation>(new QRImplementation(screen));
+            DependencyService.RegisterSingleton<ICameraImplementation>(new CameraImplementation(screen));
         }
 
         /// <summary>Starts the app on the phone stand-in: the calling thread becomes the main thread.</summary>
@@ -73,5 +75,19 @@ namespace RALVONO.Host
         public QRImplementation(Screen screen) => _screen = screen;
 
         public Task<string> ScanAsync() => _screen.Ask("Scan: type the code's text");
+    }
+
+    public sealed class CameraImplementation : ICameraImplementation
+    {
+        private readonly Screen _screen;
+
+        public CameraImplementation(Screen screen) => _screen = screen;
+
+        /// <summary>An empty answer cancels; a path where no file is throws, as a failed camera would.</summary>
+        public async Task<byte[]> TakePhotoAsync()
+        {
+            var path = await _screen.Ask("Camera: type a picture file's path");
+            return string.IsNullOrEmpty(path) ? null : await File.ReadAllBytesAsync(path);
+        }
     }
 }

@@ -59,11 +59,20 @@ namespace RALVONO.Tests
         }
 
         [Fact]
-        public void ProfileEdits_AreKeptAndShowOnTheAthletesAccount()
+        public void ProfileEditsAndPicture_AreKeptAndShowOnTheAthletesAccount()
         {
             using var app = new AppSession();
             app.SignUp("821110004", "Adam", "Athlete");
             app.Tap("toolbar: Profile");
+            // The camera: an empty answer cancels, a path where no file is uploads nothing.
+            app.Tap("tap: AA");
+            app.Do("");
+            app.Tap("tap: AA");
+            Assert.Contains("[toast] The picture could not be taken.", app.Do(Path.Combine(app.Folder, "none.png")));
+            Assert.Empty(app.Server.Store.Data.Pictures);
+            app.Tap("tap: AA");
+            var picture = app.Server.BaseUrl + "/ralvono.api/api/User/GetProfilePicture?pictureId=1";
+            Assert.Contains("tap: image: " + picture, app.Do(Path.Combine(AppSession.Root, "src", "Resources", "DefaultImages", "EventCoverImage.png")));
             app.Type("Box", "CF Sea Point");
             app.Type("Bio", "Loves burpees");
             app.Type("Loves burpees", "https://fb.example/adam");
@@ -81,6 +90,7 @@ namespace RALVONO.Tests
             app.Tap("Burpee Ladder");
             app.Tap("Early Heat");
             app.Tap("Adam Athlete");
+            Assert.Contains("image: " + picture, app.Text);
             Assert.Matches("Box\n\\s*CF Sea Point\n\\s*Bio\n\\s*Loves burpees", app.Text);
             Assert.Contains("[open] https://fb.example/adam", app.Tap("#"));
             app.Tap("Cape Town Throwdown");

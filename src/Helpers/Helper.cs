@@ -109,6 +109,14 @@ namespace RALVONO.Mobile.Helpers
         }
 
         /// <summary>
+        /// Uploads a picture for the signed-in user; the answer's Picture.data.url is where it is served.
+        /// </summary>
+        public static Task<HttpResult> UploadProfilePicture(byte[] photo)
+        {
+            return PostAsync(RegistrationApi, "api/User/UploadProfilePicture", photo, null, null, GetAuthTokenData?.AccessToken);
+        }
+
+        /// <summary>
         /// The signed-in user as last loaded, or null when none is kept.
         /// </summary>
         public static async Task<User> ReadUserInformation()

@@ -1,6 +1,5 @@
 // Stand-in for the Xam.Plugin.Connectivity package, which no registry here serves: only the
-// member the app reads. The phone stand-in has a network while this process has one; a test or
-// the text screen may switch it off to see the app's offline path.
+// member the app reads. The phone stand-in has a network while this process has one.
 namespace Plugin.Connectivity
 {
     public static class CrossConnectivity

@@ -213,6 +213,20 @@ public static class Endpoints
             return J(UserOut(a));
         }));
 
+        // Answers where the picture is served, as Picture.data.url; the account keeps it once the profile is saved with it.
+        api.MapPost("/User/UploadProfilePicture", (HttpContext c, [Microsoft.AspNetCore.Mvc.FromBody] byte[] picture) => Authed(c, a =>
+        {
+            if (ImageType(picture) == null) return Msg("Please choose a PNG or JPEG picture.");
+            var p = new ProfilePicture { PictureId = s.NextId(s.Data.Pictures, x => x.PictureId), AccountId = a.AccountId, Content = picture };
+            s.Data.Pictures.Add(p);
+            s.Save();
+            return J(new { data = new { url = $"{c.Request.Scheme}://{c.Request.Host}/ralvono.api/api/User/GetProfilePicture?pictureId={p.PictureId}" } });
+        }));
+
+        // No token: the app loads it as an image source.
+        api.MapGet("/User/GetProfilePicture", (int pictureId) => Locked(() =>
+            s.Data.Pictures.FirstOrDefault(x => x.PictureId == pictureId) is { } p ? Results.File(p.Content, ImageType(p.Content)) : Msg("Picture not found.", 404)));
+
         // The printed line stands in for the SMS that carries the code.
         api.MapPost("/User/ForgotPassword", (string phoneNumber) => Locked(() =>
         {
@@ -381,6 +395,9 @@ public static class Endpoints
         app.MapGet("/api/Events/GetPushNotifications", (int eventId) =>
             J(s.Seed.Notifications.Where(n => n.EventId == eventId).OrderByDescending(n => n.DateSent).ToList()));
     }
+
+    static string ImageType(byte[] b) =>
+        b is [0x89, (byte)'P', (byte)'N', (byte)'G', ..] ? "image/png" : b is [0xFF, 0xD8, 0xFF, ..] ? "image/jpeg" : null;
 
     static string Mmss(int seconds) => seconds > 0 ? $"{seconds / 60:D2}:{seconds % 60:D2}" : "";
 

@@ -1,6 +1,6 @@
 // The servers' stand-in: the seed (events, categories, WODs, heats, notifications, banners) and the
-// store (accounts, tokens, registrations, invites, scores, payments, reset codes) that stand in for
-// the app's own servers' databases.
+// store (accounts, tokens, registrations, invites, scores, payments, reset codes, profile pictures)
+// that stand in for the app's own servers' databases.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -163,6 +163,13 @@ public class Payment
     public bool Accepted { get; set; }
 }
 
+public class ProfilePicture
+{
+    public int PictureId { get; set; }
+    public string AccountId { get; set; }
+    public byte[] Content { get; set; }
+}
+
 /// <summary>What is kept across restarts with --store.</summary>
 public class StoreData
 {
@@ -173,6 +180,7 @@ public class StoreData
     public List<Invitation> Invitations { get; set; } = new();
     public List<Entry> Entries { get; set; } = new();
     public List<Payment> Payments { get; set; } = new();
+    public List<ProfilePicture> Pictures { get; set; } = new();
 }
 
 /// <summary>The in-memory store. Every handler runs under Lock; Save writes the file when one is given.</summary>

@@ -3,14 +3,16 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using RALVONO.Mobile.Helpers;
 using RALVONO.Mobile.Helpers.Base;
+using RALVONO.Mobile.Interfaces;
 using RALVONO.Mobile.Models.AppModels;
 using RALVONO.Mobile.Models.DbModels;
+using RALVONO.Mobile.Models.ViewModels;
 using Xamarin.Forms;
 
 namespace RALVONO.Mobile.ViewModels.Profile
 {
     /// <summary>
-    /// The signed-in user's profile: loads it, saves edits and signs out.
+    /// The signed-in user's profile: loads it, changes its picture, saves edits and signs out.
     /// </summary>
     public class ProfileViewModel : BaseViewModel
     {
@@ -138,11 +140,37 @@ namespace RALVONO.Mobile.ViewModels.Profile
         }));
 
         /// <summary>
-        /// Taking a picture needs the phone's camera, which this app has no service for.
+        /// Takes a photo with the phone's camera and uploads it: the profile shows it at once and Save keeps it.
         /// </summary>
-        public ICommand CameraCommand => _cameraCommand ?? (_cameraCommand = new Command(() =>
+        public ICommand CameraCommand => _cameraCommand ?? (_cameraCommand = new Command(async () =>
         {
-            UserDialogs.Instance.Toast("The camera is not available.", TimeSpan.FromSeconds(5));
+            try
+            {
+                var photo = await DependencyService.Get<ICameraImplementation>().TakePhotoAsync();
+                if (photo == null)
+                    return;
+
+                IsBusy = true;
+                var result = await Helper.UploadProfilePicture(photo);
+                if (result.IsSuccess)
+                {
+                    ProfileUrl = JsonHelper.Deserialize<Picture>(result.Data).data.url;
+                    // The picture shows once the user's IsImage is read again.
+                    User.ProfileUrl = ProfileUrl;
+                    OnPropertyChanged(nameof(User));
+                }
+                else
+                {
+                    UserDialogs.Instance.Toast(result.ErrorMessage ?? "The picture could not be uploaded.", TimeSpan.FromSeconds(5));
+                }
+            }
+            catch (Exception e)
+            {
+                Helper.LogError("CameraCommand", e);
+                UserDialogs.Instance.Toast("The picture could not be taken.", TimeSpan.FromSeconds(5));
+            }
+
+            IsBusy = false;
         }));
     }
 }
