@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using RALVONO.Mobile.Helpers;
 using RALVONO.Mobile.Models.ViewModels;
+using RALVONO.Mobile;
 using RALVONO.Mobile.ViewModels.LoginOrRegister;
+using RALVONO.Mobile.Views.LoginOrRegister;
 using Xunit;
 
 namespace RALVONO.Tests
@@ -127,6 +131,22 @@ namespace RALVONO.Tests
 
             Assert.Equal(new[] { "Please fill in all required fields", "Please fill in all required fields", "Email is invalid" }, toasts.Shown);
             Assert.False(vm.IsBusy);
+        }
+
+        [Fact]
+        public void CompleteRegistration_SignsInWithAPasswordThatIsNotTheUsername()
+        {
+            using var app = new AppSession();
+            var model = new RegisterModel { Username = "jane.social", FirstName = "Jane", LastName = "Doe", PhoneNumber = "821110006", Email = "jane@box.co.za", DateOfBirth = new DateTime(1990, 5, 17) };
+            app.Screen.App.MainPage.Navigation.PushModalAsync(App.CreatePage(new OauthRegisterPage(true, null, model)));
+            app.Do("");
+            app.Tap("button: Complete");
+            app.Do("ok");
+            Assert.Contains("== Profile ==", app.Text);
+
+            using var http = new HttpClient();
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> { { "username", "jane.social" }, { "password", "jane.social" }, { "grant_type", "password" } });
+            Assert.Equal(HttpStatusCode.BadRequest, http.PostAsync(app.Server.BaseUrl + "/AuthService/token", form).Result.StatusCode);
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using RALVONO.Mobile.Helpers;
+using RALVONO.Mobile.ViewModels.Events;
+using RALVONO.Mobile.Views.Events;
 using RALVONO.Servers;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RALVONO.Tests
@@ -59,6 +62,13 @@ namespace RALVONO.Tests
             app.Do("r 1");
             Assert.DoesNotContain("Cape Town Throwdown", app.Text);
             Assert.Contains("There are no events planned at the moment", app.Text);
+
+            // A banner without a link reports the tap and opens nothing.
+            app.Server.Store.Seed.Banners.ForEach(b => b.Link = null);
+            app.Restart();
+            var tapped = app.Tap("tap: image: ");
+            Assert.DoesNotContain("Exception", tapped);
+            Assert.DoesNotContain("[open]", tapped);
         }
 
         [Fact]
@@ -101,7 +111,7 @@ namespace RALVONO.Tests
             app.Tap("button: Reset");
             Assert.Contains("50 KM", app.Text);
             Assert.Contains($"[{app.After("From")}] date: {today:yyyy-MM-dd}", app.Text);
-            Assert.Contains($"[{app.After("To")}] date: {today:yyyy-MM-dd}", app.Text);
+            Assert.Contains($"[{app.After("To")}] date: {today.AddDays(1):yyyy-MM-dd}", app.Text);
             app.Tap("button: Close");
 
             app.Restart();
@@ -134,6 +144,10 @@ namespace RALVONO.Tests
             app.Tap("tap: Green Point Stadium");
             Assert.Contains("[1] toolbar: Close", app.Text);
             Assert.Contains("pin: Cape Town Throwdown - Green Point Stadium, Cape Town (-33.9036, 18.4113)", app.Text);
+            // Hidden behind the other tab, the map keeps its pin.
+            app.Do("tab 2");
+            app.Do("tab 1");
+            Assert.Contains("pin: Cape Town Throwdown - Green Point Stadium, Cape Town (-33.9036, 18.4113)", app.Text);
             app.Tap("toolbar: Close");
 
             app.Tap("Burpee Ladder");
@@ -154,6 +168,18 @@ namespace RALVONO.Tests
             app.Do("b");
             Assert.Contains("== Cape Town Throwdown ==", app.Text);
             Assert.Contains("button: Register", app.Text);
+
+            // Off the stack, the details page no longer reloads on RefreshEvents (a sign-in sends it).
+            Page page = app.Screen.App.MainPage;
+            while (page is not SingleEventDetailsPage)
+                page = ((IPageContainer<Page>)page).CurrentPage;
+            var closed = (SingleEventDetailsViewModel)page.BindingContext;
+            app.Do("b");
+            app.Server.Store.Event(1).Name = "Cape Town Renamed";
+            app.SignOut();
+            app.SignIn("0821234567");
+            Assert.Contains("Cape Town Renamed", app.Text);
+            Assert.Equal("Cape Town Throwdown", closed.Event.Name);
         }
 
         [Fact]
@@ -165,9 +191,11 @@ namespace RALVONO.Tests
             Assert.Contains("image: resource RALVONO.Mobile.Resources.DefaultImages.EventCoverImage.png", app.Text);
             Assert.Contains("pin: Joburg Winter Open - Wanderers Club, Johannesburg (0, 0)", app.Text);
 
-            app.Tap("tap: Wanderers Club");
+            // The map page finds no location for the venue: no pin at 0, 0.
+            var map = app.Tap("tap: Wanderers Club");
             Assert.Contains("[geocoder] no map service to look up Wanderers Club, Johannesburg", app.Log.ToString());
-            Assert.Contains("pin: Joburg Winter Open - Wanderers Club, Johannesburg (0, 0)", app.Text);
+            Assert.Contains("[toast] Location not found.", map);
+            Assert.DoesNotContain("pin:", app.Text);
             Assert.Contains("toolbar: Close", app.Text);
         }
     }

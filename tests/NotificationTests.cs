@@ -1,4 +1,5 @@
 using System;
+using RALVONO.Mobile;
 using RALVONO.Mobile.Helpers;
 using Xunit;
 
@@ -23,6 +24,12 @@ namespace RALVONO.Tests
             app.Do("r 1");
             Environment.SetEnvironmentVariable("RALVONO_SERVER_URL", app.Server.BaseUrl);
             Assert.Equal(2, Settings.BadgeCount);
+
+            // A load that throws (no active event) ends busy and shows the "no results" text.
+            App.ActiveEvent = null;
+            app.Do("r 1");
+            Assert.Contains("There are no notifications at the moment", app.Text);
+            Assert.DoesNotContain("(busy", app.Text);
 
             app.Do("b");
             app.Do("b");

@@ -73,6 +73,8 @@ namespace RALVONO.Tests
             Assert.DoesNotContain(entries, e => e.ScoreTimeSeconds != 0);
             app.Pick("Time(Min:Sec)*", 4);
             Assert.Contains("[toast] Thank you, score successfully saved.", app.Tap("button: Save Score"));
+            // Close leaves the score page for the athlete's WOD list.
+            Assert.Contains("== WODs ==", app.Tap("toolbar: Close"));
             app.Tap("toolbar: Close");
 
             // The schedule: heats by time, then number; the entry reads back; tap opens the account.
@@ -88,6 +90,19 @@ namespace RALVONO.Tests
             Assert.Contains("Adam Athlete", app.Text);
             app.Tap("toolbar: Close");
             app.Do("b");
+            app.Do("b");
+
+            // The heats' own score page, with no registration of the judge's: the save fails with
+            // its toast, and Close goes back to the heats.
+            app.Tap("Fran");
+            app.Tap("button: See Workout and Save Score");
+            app.Pick("Time(Min:Sec)*", 4);
+            var failed = app.Tap("button: Save Score");
+            Assert.Contains("[toast] Could not save score. Please try again.", failed);
+            Assert.DoesNotContain("[error]", failed);
+            app.Tap("toolbar: Close");
+            Assert.DoesNotContain("button: Save Score", app.Text);
+            Assert.Contains("See Workout and Save Score", app.Text);
             app.Do("b");
             app.Tap("Murph");
             Assert.DoesNotContain("See Workout and Save Score", app.Text);

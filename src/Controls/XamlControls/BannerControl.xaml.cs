@@ -50,11 +50,12 @@ namespace RALVONO.Mobile.Controls.XamlControls
                                {
                                    var tapGestureRecognizer = new TapGestureRecognizer();
                                    // The handler captures this banner, so a tap reports and opens
-                                   // the link of the banner fetched in this run.
+                                   // the link, if it has one, of the banner fetched in this run.
                                    tapGestureRecognizer.Tapped += (s, e) =>
                                    {
                                        AnalyticsService.TrackEvent("banner_click", new Dictionary<object, object> { { "bannerName", banner.AdName }, { "BannerId", banner.BannerId } });
-                                       Device.OpenUri(new Uri(banner.Link));
+                                       if (!string.IsNullOrEmpty(banner.Link))
+                                           Device.OpenUri(new Uri(banner.Link));
                                    };
                                    // A view is recorded once per successful fetch with a path,
                                    // before the image has loaded.

@@ -40,9 +40,9 @@ namespace RALVONO.Mobile.Controls.XamlControls
             if (result == false)
                 return;
 
-            // The registration page gets its own navigation page and receives the whole invite,
-            // not just the event name.
-            await Navigation.PushAsync(new RegisterInviteEventControl(invite.EventName, true, invite).WithinNavigationPage());
+            // The registration page goes on this page's navigation stack and receives the whole
+            // invite, not just the event name.
+            await Navigation.PushAsync(new RegisterInviteEventControl(invite.EventName, true, invite));
                                        
         }
     }

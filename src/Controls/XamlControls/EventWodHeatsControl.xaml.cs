@@ -29,7 +29,7 @@ namespace RALVONO.Mobile.Controls.XamlControls
             var heat = e.Item as WODHeat;
             // Passes the constructor's Wod with the tapped heat; the as cast gives null for an
             // item that is not a WODHeat.
-            await Navigation.PushAsync(new EventWodHeatRegistrationsControl(Wod, heat, null).WithinNavigationPage());
+            await Navigation.PushAsync(new EventWodHeatRegistrationsControl(Wod, heat, null));
         }
     }
 }

@@ -37,7 +37,8 @@ namespace RALVONO.Mobile.Controls.XamlControls
         {
             var wod = e.Item as WOD;
 
-            await Navigation.PushAsync(new EventWodScoreControl(wod, AccountId).WithinNavigationPage());
+            // Modal, as the score page's Close pops the modal stack.
+            await Navigation.PushModalAsync(App.CreatePage(new EventWodScoreControl(wod, AccountId)));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using Acr.UserDialogs;
 using System.Threading.Tasks;
 using RALVONO.Mobile.Views.CSPages;
 using Microsoft.AppCenter.Analytics;
@@ -23,9 +24,10 @@ namespace RALVONO.Mobile.Controls.XamlControls
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Pins are added only by the constructors. Once this page leaves view it shows no pins
-            // until a new instance is built.
-            EventMap.Pins.Clear();
+            // Pins are added only by the constructors, so they are cleared only once this page is
+            // taken off its navigation stack, not while it is hidden behind another page or tab.
+            if (!Navigation.NavigationStack.Contains(this))
+                EventMap.Pins.Clear();
         }
 
         /// <summary>
@@ -72,6 +74,9 @@ namespace RALVONO.Mobile.Controls.XamlControls
                         // Turn the result into a list when it is not one already, so the two
                         // FirstOrDefault calls do not enumerate it twice.
                         var x = pos as IList<Position> ?? pos.ToList();
+                        // An address that is not found gets no pin.
+                        if (!x.Any())
+                            return;
                         latitude = x.FirstOrDefault().Latitude;
                         longitude = x.FirstOrDefault().Longitude;
 
@@ -97,16 +102,20 @@ namespace RALVONO.Mobile.Controls.XamlControls
                             }
                         };
 
-                        EventMap.Pins.Add(pin);
+                        // The map is changed on the main thread.
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            EventMap.Pins.Add(pin);
 
-                        // Each zoom level halves the span: 360 / 2^12 ≈ 0.088 degrees on each
-                        // side.
-                        int levelsOfZoom = 12;
-                        double radiusOfMapInDegrees = 360 / Math.Pow(2, levelsOfZoom);
+                            // Each zoom level halves the span: 360 / 2^12 ≈ 0.088 degrees on each
+                            // side.
+                            int levelsOfZoom = 12;
+                            double radiusOfMapInDegrees = 360 / Math.Pow(2, levelsOfZoom);
 
 
-                        EventMap.MoveToRegion(
-                            new MapSpan(new Position(latitude.Value, longitude.Value), radiusOfMapInDegrees, radiusOfMapInDegrees));
+                            EventMap.MoveToRegion(
+                                new MapSpan(new Position(latitude.Value, longitude.Value), radiusOfMapInDegrees, radiusOfMapInDegrees));
+                        });
                     });
 
 
@@ -180,6 +189,11 @@ namespace RALVONO.Mobile.Controls.XamlControls
                 {
                     var pos = await geoCoder.GetPositionsForAddressAsync(address);
                     var x = pos as IList<Position> ?? pos.ToList();
+                    if (!x.Any())
+                    {
+                        UserDialogs.Instance.Toast("Location not found.", TimeSpan.FromSeconds(5));
+                        return;
+                    }
                     latitude = x.FirstOrDefault().Latitude;
                     longitude = x.FirstOrDefault().Longitude;
 
@@ -201,14 +215,17 @@ namespace RALVONO.Mobile.Controls.XamlControls
                         }
                     };
 
-                    EventMap.Pins.Add(pin);
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        EventMap.Pins.Add(pin);
 
-                    int levelsOfZoom = 12;
-                    double radiusOfMapInDegrees = 360 / Math.Pow(2, levelsOfZoom);
+                        int levelsOfZoom = 12;
+                        double radiusOfMapInDegrees = 360 / Math.Pow(2, levelsOfZoom);
 
 
-                    EventMap.MoveToRegion(
-                        new MapSpan(new Position(latitude.Value, longitude.Value), radiusOfMapInDegrees, radiusOfMapInDegrees));
+                        EventMap.MoveToRegion(
+                            new MapSpan(new Position(latitude.Value, longitude.Value), radiusOfMapInDegrees, radiusOfMapInDegrees));
+                    });
                 });
 
 

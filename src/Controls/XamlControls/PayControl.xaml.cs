@@ -60,7 +60,7 @@ namespace RALVONO.Mobile.Controls.XamlControls
             LoadingControl.IsVisible= false;
         }
 
-        private void PayWebViewOnNavigating(object sender, WebNavigatingEventArgs webNavigatingEventArgs)
+        private async void PayWebViewOnNavigating(object sender, WebNavigatingEventArgs webNavigatingEventArgs)
         {
 
             // Case-insensitive substring match anywhere in the URL, so query strings count too.
@@ -86,9 +86,9 @@ namespace RALVONO.Mobile.Controls.XamlControls
 
                 MessagingCenter.Send(new Messages(), "GetEventRegsitrationState");
 
-                Thread.Sleep(3000);
+                await Task.Delay(3000);
 
-                Navigation.PushAsync(new RegisterSuccessEventControl("Registration",true,Event).WithinNavigationPage());
+                Navigation.PushAsync(new RegisterSuccessEventControl("Registration",true,Event));
             }
 
             // The decline and complete markers both count as a failed payment.

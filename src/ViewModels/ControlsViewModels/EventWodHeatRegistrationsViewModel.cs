@@ -152,11 +152,11 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
                return;
             }
                 
-            // When the wod shows neither reps nor time, a non-zero picker leaves the current order
-            // unchanged.
-            if (Wod.ShowRepScore)
+            // When the wod shows neither reps nor time, or there is no wod (a registration's
+            // results), a non-zero picker leaves the current order unchanged.
+            if (Wod?.ShowRepScore == true)
                 WodHeatRegistrations = new ObservableCollection<WODHeatEventRigistration>(WodHeatRegistrationList.OrderByDescending(r => r.ScoreRepsInt).ThenBy(r => r.EventRegistrationDisplayName).ToList());
-            else if (Wod.ShowTimeScore)
+            else if (Wod?.ShowTimeScore == true)
                 WodHeatRegistrations = new ObservableCollection<WODHeatEventRigistration>(WodHeatRegistrationList.OrderBy(r => r.ScoreTimeSecondForOrder).ThenBy(r => r.EventRegistrationDisplayName).ToList());
 
         }

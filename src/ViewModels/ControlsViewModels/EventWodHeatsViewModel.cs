@@ -78,8 +78,9 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
         {
             try
             {
-                // A null registration is passed to the score control.
-                await _navigation.PushAsync(new EventWodScoreControl(Wod, null).WithinNavigationPage());
+                // A null registration is passed to the score control, which is modal as its Close
+                // pops the modal stack.
+                await _navigation.PushModalAsync(App.CreatePage(new EventWodScoreControl(Wod, null)));
             }
             catch (Exception ex)
             {

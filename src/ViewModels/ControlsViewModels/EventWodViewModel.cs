@@ -141,9 +141,9 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
                 catch (Exception e)
                 {
                     UserDialogs.Instance.Toast("Could not save score. Please try again.", TimeSpan.FromSeconds(5));
-                    // Sends the entered reps and time string with the error so failed submits can
-                    // be traced.
-                    Helper.LogError("SubmitScoreCommand", e, WodHeatRegistration.ScoreReps, WodHeatRegistration.ScoreTimeString);
+                    // Sends the entered reps and time string, when the registration has loaded, with
+                    // the error so failed submits can be traced.
+                    Helper.LogError("SubmitScoreCommand", e, WodHeatRegistration?.ScoreReps, WodHeatRegistration?.ScoreTimeString);
                 }
 
                 IsBusy = false;

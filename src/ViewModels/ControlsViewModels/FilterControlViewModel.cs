@@ -84,15 +84,15 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
         public FilterControlViewModel(INavigation navigation)
         {
             _navigation = navigation;
+            // Shows the stored radius before the slider moves.
+            Radius = _radius;
         }
 
         public ICommand ResetFiltersCommand => _resetFiltersCommand ?? (_resetFiltersCommand = new Command(() =>
         {
             StartDateTime = DateTime.Now;
-            // Setting the end to now after the start was set to now pushes the end to start plus
-            // one day only if the clock has not moved on. Otherwise the end is left slightly after
-            // the start.
-            EndDateTime = DateTime.Now;
+            // The range is at least one day, as the start setter keeps it.
+            EndDateTime = StartDateTime.AddDays(1);
             Radius = 50;
         }));
 

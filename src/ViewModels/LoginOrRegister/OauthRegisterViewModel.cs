@@ -60,7 +60,8 @@ namespace RALVONO.Mobile.ViewModels.LoginOrRegister
                 }
                 
                 IsBusy = true;
-                RegisterModel.Password = RegisterModel.Username;
+                // A password nobody knows: it only gets the first token below.
+                RegisterModel.Password = Guid.NewGuid().ToString();
                 RegisterModel.ConfirmPassword = RegisterModel.Password;
                 var response = await Helper.PostAsync<RegisterModel>("https://manage.learning-portal.example/AuthService/", "api/accounts/register", RegisterModel);
                 if (response.IsSuccess)

@@ -78,7 +78,7 @@ namespace RALVONO.Mobile.ViewModels.Notification
                 ShowNoResults = false;
 
                 // App.ActiveEvent must be set before this runs; if it is null, the exception is
-                // caught below and nothing further happens.
+                // caught below.
                 var responce = await HttpService.GetAsync("https://service.example/api/", "Events/GetPushNotifications", new Dictionary<string, string>() { { "eventId", App.ActiveEvent.EventId.ToString() } }, Helper.GetAuthTokenData?.AccessToken);
 
                 if (responce != null)
@@ -108,8 +108,10 @@ namespace RALVONO.Mobile.ViewModels.Notification
             }
             catch (Exception e)
             {
-                // If an exception is thrown before IsBusy is set back to false, it stays true.
+                // A failed load shows the "no results" state, as an empty response does.
                 Console.WriteLine(e);
+                ShowNoResults = true;
+                IsBusy = false;
             }
         }));
 

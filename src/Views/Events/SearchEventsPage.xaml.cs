@@ -62,8 +62,7 @@ namespace RALVONO.Mobile.Views.Events
 
             // The details page gets the tapped list item itself; the offline copy chosen above
             // reaches other screens only through App.ActiveEvent.
-            await Navigation.PushAsync(new SingleEventDetailsPage(e.Item as Models.DbModels.Event)
-                .WithinNavigationPage());
+            await Navigation.PushAsync(new SingleEventDetailsPage(e.Item as Models.DbModels.Event));
         }
 
         public void PreparePage()
@@ -73,12 +72,11 @@ namespace RALVONO.Mobile.Views.Events
             {
                 // Reads App.ActiveEvent when the message arrives, so an event must have been
                 // tapped since the page last appeared.
-                await Navigation.PushModalAsync(App.CreatePage(new RegisterEventControl(App.ActiveEvent.Name, true, App.ActiveEvent)
-                    .WithinNavigationPage()));
+                await Navigation.PushModalAsync(App.CreatePage(new RegisterEventControl(App.ActiveEvent.Name, true, App.ActiveEvent)));
             });
             MessagingCenter.Subscribe<Messages>(this, "OpenInvitationEvent", async (message) =>
             {
-                await Navigation.PushModalAsync(App.CreatePage(new EventInvitationsControl().WithinNavigationPage()));
+                await Navigation.PushModalAsync(App.CreatePage(new EventInvitationsControl()));
             });
             MessagingCenter.Subscribe<Messages>(this, "RefreshEvents", (message) =>
             {

@@ -60,6 +60,10 @@ namespace RALVONO.Mobile.Views.Events
             // Clears the showmappin subscription each time the page leaves view.
             MessagingCenter.Unsubscribe<Messages>(this, "showmappin");
             MessagingCenter.Unsubscribe<Message>(this, "PopupPageClosed");
+            // Once taken off its navigation stack the page is done, and stops reloading on
+            // RefreshEvents; hidden behind another page or tab it still reloads.
+            if (!Navigation.NavigationStack.Contains(this))
+                MessagingCenter.Unsubscribe<Messages>(this, "RefreshEvents");
         }
         public SingleEventDetailsPage(Event eEvent)
         {
@@ -72,7 +76,7 @@ namespace RALVONO.Mobile.Views.Events
             MainScrollView.Parallax();
             
             // A null source means a RefreshEvents message from any sender reloads this page's
-            // event.
+            // event, until the page is taken off its stack.
             MessagingCenter.Subscribe<Messages>(this, "RefreshEvents", msg => { RefreshEvent(customEvent); },null);
             if (EventMap.Pins.Any())
             {
@@ -374,7 +378,7 @@ namespace RALVONO.Mobile.Views.Events
         {
             var item = e.Item as WOD;
             // The workout's heats open on the current navigation stack.
-            await Navigation.PushAsync(new EventWodHeatsControl(item).WithinNavigationPage());
+            await Navigation.PushAsync(new EventWodHeatsControl(item));
         }
     }
 }
