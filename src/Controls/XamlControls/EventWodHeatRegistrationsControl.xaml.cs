@@ -10,12 +10,12 @@ namespace RALVONO.Mobile.Controls.XamlControls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventWodHeatRegistrationsControl
     {
-        public EventWodHeatRegistrationsControl(WOD wod = null, WODHeat wODHeat = null, EventRegistration registration= null)
+        public EventWodHeatRegistrationsControl(WOD wod = null, WODHeat wodHeat = null, EventRegistration registration= null)
         {
             InitializeComponent();
             // The view model gets this page's Navigation. The wod, heat and registration default
             // to null and are passed on unchanged.
-            BindingContext = new EventWodHeatRegistrationsViewModel(Navigation, wod, wODHeat, registration);
+            BindingContext = new EventWodHeatRegistrationsViewModel(Navigation, wod, wodHeat, registration);
             Title = "Heat Entries";
         }
 

@@ -25,15 +25,15 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
         private ICommand _loadWodHeatRegistrationsCommand;
 
         public WOD Wod { get; set; }
-        public WODHeat _wodHeat { get; set; }
-        public EventRegistration _registration { get; set; }
+        public WODHeat WodHeat { get; set; }
+        public EventRegistration Registration { get; set; }
 
         /// <summary>
         /// Two modes. With a wod and heat it lists that heat's registrations; with only a
         /// registration it lists that registration's scores across wods. The load runs at the end,
         /// so both modes' fields must be set first.
         /// </summary>
-        public EventWodHeatRegistrationsViewModel(INavigation navigation, WOD wod, WODHeat wODHeat, EventRegistration registration = null)
+        public EventWodHeatRegistrationsViewModel(INavigation navigation, WOD wod, WODHeat wodHeat, EventRegistration registration = null)
         {
 
             ShowUserName = true;
@@ -41,18 +41,18 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
             if (wod != null)
             {
                 Wod = wod;
-                _wodHeat = wODHeat;
+                WodHeat = wodHeat;
                 // Score items are prepared on the heat before any list is built from its
                 // registrations.
-                _wodHeat.SetScoreItems(wod);
-                PageTitle = _wodHeat.Name;
+                WodHeat.SetScoreItems(wod);
+                PageTitle = WodHeat.Name;
             }
             if(registration != null)
             {
                  // Comes after the heat title, so a registration given together with a wod
                  // overrides the title with "Results".
                  PageTitle = "Results";
-                _registration = registration;
+                Registration = registration;
             }
             LoadWodHeatRegistrationsCommand.Execute(null);
         }
@@ -107,10 +107,10 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
 
                 // Heat mode is chosen whenever a heat is present, even if a registration was also
                 // given.
-                if (_wodHeat != null)
+                if (WodHeat != null)
                 {
                     ShowUserName = true;
-                    WodHeatRegistrationList = _wodHeat.WODHeatEventRigistrations;
+                    WodHeatRegistrationList = WodHeat.WODHeatEventRigistrations;
                     SetObservableList();
                 }
                 else
@@ -118,7 +118,7 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
                     ShowUserName = false;
                     // The value is read without a check, so a null registration or one with no id
                     // ends in the catch and its toast.
-                    WodHeatRegistrationList = await Task.Run(() => Helper.GetRegistrationScores(_registration.EventRegistrationId.Value));
+                    WodHeatRegistrationList = await Task.Run(() => Helper.GetRegistrationScores(Registration.EventRegistrationId.Value));
                     // Rows from several wods are flagged to show their wod name, and are always
                     // sorted by wod name, not by the picker.
                     WodHeatRegistrationList.ForEach(b => b.ShowWodName = true);
@@ -163,7 +163,7 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
 
         private async Task<List<WODHeatEventRigistration>> GetScores()
         {
-            return await Helper.GetRegistrationScores(_registration.EventRegistrationId.Value);
+            return await Helper.GetRegistrationScores(Registration.EventRegistrationId.Value);
         }
 
     }

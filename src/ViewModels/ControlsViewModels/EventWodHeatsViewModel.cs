@@ -51,10 +51,10 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
                 IsBusy = true;
 
                 // The load starts in the constructor, so the wod passed in must not be null.
-                var _heats = await Helper.GetWodHeats(Wod.WODId);
+                var heats = await Helper.GetWodHeats(Wod.WODId);
 
                 // Heats are sorted by time, and heats at the same time are sorted by number.
-                WodHeats = new ObservableCollection<WODHeat>(_heats.OrderBy(r => r.DateTime).ThenBy(r => r.Number).ToList());
+                WodHeats = new ObservableCollection<WODHeat>(heats.OrderBy(r => r.DateTime).ThenBy(r => r.Number).ToList());
 
 
                 ShowNoWodHeats = !WodHeats.Any();
