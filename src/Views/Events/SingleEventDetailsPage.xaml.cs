@@ -12,7 +12,6 @@ using RALVONO.Mobile.Models.AppModels;
 using RALVONO.Mobile.Models.DbModels;
 using RALVONO.Mobile.ViewModels.Events;
 using RALVONO.Mobile.Views.CSPages;
-using Message = RALVONO.Mobile.Models.AppModels.Messages;
 
 namespace RALVONO.Mobile.Views.Events
 {
@@ -46,7 +45,7 @@ namespace RALVONO.Mobile.Views.Events
             // The handler is registered only while the page is shown. Unsubscribing on
             // disappearing stops hidden pages from reacting and keeps the message hub from holding
             // this page.
-            MessagingCenter.Subscribe<Message>(this, "PopupPageClosed", message => { VisionProtection(); });
+            MessagingCenter.Subscribe<Messages>(this, "PopupPageClosed", message => { VisionProtection(); });
             // The venue asks for the map page through this message while the page is shown.
             MessagingCenter.Subscribe<Messages>(this, "showmappin", message =>
             {
@@ -59,36 +58,35 @@ namespace RALVONO.Mobile.Views.Events
             base.OnDisappearing();
             // Clears the showmappin subscription each time the page leaves view.
             MessagingCenter.Unsubscribe<Messages>(this, "showmappin");
-            MessagingCenter.Unsubscribe<Message>(this, "PopupPageClosed");
+            MessagingCenter.Unsubscribe<Messages>(this, "PopupPageClosed");
             // Once taken off its navigation stack the page is done, and stops reloading on
             // RefreshEvents; hidden behind another page or tab it still reloads.
             if (!Navigation.NavigationStack.Contains(this))
                 MessagingCenter.Unsubscribe<Messages>(this, "RefreshEvents");
         }
-        public SingleEventDetailsPage(Event eEvent)
+        public SingleEventDetailsPage(Event @event)
         {
-            Event customEvent = eEvent;
             InitializeComponent();
-            BindingContext = new SingleEventDetailsViewModel(Navigation, customEvent);
-            Title = customEvent.Name;
+            BindingContext = new SingleEventDetailsViewModel(Navigation, @event);
+            Title = @event.Name;
             // An empty back-button title leaves only the arrow on pages pushed from here.
             NavigationPage.SetBackButtonTitle(this, "");
             MainScrollView.Parallax();
             
             // A null source means a RefreshEvents message from any sender reloads this page's
             // event, until the page is taken off its stack.
-            MessagingCenter.Subscribe<Messages>(this, "RefreshEvents", msg => { RefreshEvent(customEvent); },null);
+            MessagingCenter.Subscribe<Messages>(this, "RefreshEvents", msg => { RefreshEvent(@event); },null);
             if (EventMap.Pins.Any())
             {
                 EventMap.Pins.Clear();
             };
-            SetupEventInfo(customEvent);
+            SetupEventInfo(@event);
             LeaderboardListView.ItemTemplate = new DataTemplate(CreateRankingCell);
             ScheduleListView.ItemTemplate = CreateNameItemTemplate();
             try
             {
-                var longitude = customEvent.Longitude;
-                var latitude = customEvent.Latitude;
+                var longitude = @event.Longitude;
+                var latitude = @event.Latitude;
 
                 int zoomLevel  = 13; // Giving zoomlevel as 13.
                 // Degrees spanned at this zoom: 360 / 2^13 = 360 / 8192 ≈ 0.044.
@@ -105,14 +103,14 @@ namespace RALVONO.Mobile.Views.Events
         /// <summary>
         /// Reloads the event shown, with the user's registration state.
         /// </summary>
-        private void RefreshEvent(Event eEvent)
+        private void RefreshEvent(Event @event)
         {
             ((SingleEventDetailsViewModel)BindingContext).LoadEventCommand.Execute(null);
         }
 
-        public void SetupEventInfo(Event eEvent)
+        public void SetupEventInfo(Event @event)
         {
-            var eventImage = eEvent.EventImage;
+            var eventImage = @event.EventImage;
             // Byte arrays shorter than five bytes are treated as no picture, so the bundled
             // default cover is shown instead.
             if (eventImage == null || eventImage.Length < 5)
@@ -122,22 +120,21 @@ namespace RALVONO.Mobile.Views.Events
             }
             else
             {
-                var imageBytes = eventImage;
-                if (imageBytes != null)
+                if (eventImage != null)
                 {
                     Logo.LoadingPlaceholder = "RALVONO.Mobile.Resources.DefaultImages.EventCoverImage.png";
                     // The factory builds a fresh stream on every call, so the image loader can
                     // read the bytes again whenever it reloads the source.
-                    Logo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(imageBytes));
+                    Logo.Source = ImageSource.FromStream(() => new System.IO.MemoryStream(eventImage));
                 }
             }
 
-            App.ActiveEvent = eEvent;
-            EventName.Text = eEvent.Name;
+            App.ActiveEvent = @event;
+            EventName.Text = @event.Name;
             detailsStackLayout.IsVisible = false;
             
 
-            if (string.IsNullOrEmpty(eEvent.Venue))
+            if (string.IsNullOrEmpty(@event.Venue))
             {
                 addressStackLayout.IsVisible = false;
                 MapStackLayout.IsVisible = false;
@@ -149,15 +146,15 @@ namespace RALVONO.Mobile.Views.Events
 
                 // If either coordinate is missing, the map centres on and pins 0,0, while the pin
                 // still carries the venue text.
-                if (eEvent.Latitude == null || eEvent.Longitude == null)
+                if (@event.Latitude == null || @event.Longitude == null)
                 {
                     latitude = 0;
                     longitude = 0;
                 }
                 else
                 {
-                   latitude = (double)eEvent.Latitude;
-                   longitude = (double)eEvent.Longitude;
+                   latitude = (double)@event.Latitude;
+                   longitude = (double)@event.Longitude;
                 }
                 
                 // The region spans half a degree of latitude and half a degree of longitude around
@@ -165,7 +162,7 @@ namespace RALVONO.Mobile.Views.Events
                 double latlongdeg = 0.5;
                 EventMap.MoveToRegion(new MapSpan(new Position(latitude, longitude), latlongdeg, latlongdeg));
 
-                var pin = new Pin { Address = eEvent.Venue, Label = eEvent.Name, Position = new Position(latitude, longitude) };
+                var pin = new Pin { Address = @event.Venue, Label = @event.Name, Position = new Position(latitude, longitude) };
                 EventMap.Pins.Add(pin);
 
                 pin.Clicked += (sender, args) =>
