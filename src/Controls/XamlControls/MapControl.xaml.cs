@@ -73,12 +73,12 @@ namespace RALVONO.Mobile.Controls.XamlControls
                         var pos = await geoCoder.GetPositionsForAddressAsync(position.Address);
                         // Turn the result into a list when it is not one already, so the two
                         // FirstOrDefault calls do not enumerate it twice.
-                        var x = pos as IList<Position> ?? pos.ToList();
+                        var positions = pos as IList<Position> ?? pos.ToList();
                         // An address that is not found gets no pin.
-                        if (!x.Any())
+                        if (!positions.Any())
                             return;
-                        latitude = x.FirstOrDefault().Latitude;
-                        longitude = x.FirstOrDefault().Longitude;
+                        latitude = positions.FirstOrDefault().Latitude;
+                        longitude = positions.FirstOrDefault().Longitude;
 
                         var pin = new Pin
                         {
@@ -188,14 +188,14 @@ namespace RALVONO.Mobile.Controls.XamlControls
                 Task.Run(async () =>
                 {
                     var pos = await geoCoder.GetPositionsForAddressAsync(address);
-                    var x = pos as IList<Position> ?? pos.ToList();
-                    if (!x.Any())
+                    var positions = pos as IList<Position> ?? pos.ToList();
+                    if (!positions.Any())
                     {
                         UserDialogs.Instance.Toast("Location not found.", TimeSpan.FromSeconds(5));
                         return;
                     }
-                    latitude = x.FirstOrDefault().Latitude;
-                    longitude = x.FirstOrDefault().Longitude;
+                    latitude = positions.FirstOrDefault().Latitude;
+                    longitude = positions.FirstOrDefault().Longitude;
 
                     var pin = new Pin
                     {

@@ -64,9 +64,9 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
 
                     IsBusy = true;
 
-                    var individualRegistrationPost = await Helper.PostAsync("https://manage.registration-api.example/ralvono.api/", "api/registration/PostInvitationRegistration", InvitationRegistrationModel, null, null, Helper.GetAuthTokenData?.AccessToken);
+                    var invitationRegistrationPost = await Helper.PostAsync("https://manage.registration-api.example/ralvono.api/", "api/registration/PostInvitationRegistration", InvitationRegistrationModel, null, null, Helper.GetAuthTokenData?.AccessToken);
 
-                    if (individualRegistrationPost.IsSuccess)
+                    if (invitationRegistrationPost.IsSuccess)
                     {
                         // These messages ask other screens to reload their event lists and
                         // registration state, because joining a team changes both.
@@ -81,7 +81,7 @@ namespace RALVONO.Mobile.ViewModels.ControlsViewModels
                     {
                         // Failure text from the server is preferred; the fallback covers the
                         // likely causes, a full team or an existing registration.
-                        UserDialogs.Instance.Toast(individualRegistrationPost.ErrorMessage ?? "Registration failed, Team may be full or you are already regsitered.", TimeSpan.FromSeconds(5));
+                        UserDialogs.Instance.Toast(invitationRegistrationPost.ErrorMessage ?? "Registration failed, Team may be full or you are already regsitered.", TimeSpan.FromSeconds(5));
                     }
                 }
                 catch (Exception e)

@@ -16,13 +16,13 @@ namespace RALVONO.Mobile.Views.Events
 
             BindingContext = new RegisteredEventsViewModel(Navigation);
 
-            var self = BindingContext as RegisteredEventsViewModel;
+            var model = BindingContext as RegisteredEventsViewModel;
 
             // The subscription holds this page as subscriber and is never removed here, so every
             // RefreshEvents message reloads the list for the life of the page.
             MessagingCenter.Subscribe(this, "RefreshEvents", (Messages message) =>
             {
-                self.LoadRegistrationsCommand.Execute(null);
+                model.LoadRegistrationsCommand.Execute(null);
             }); 
         }
 
