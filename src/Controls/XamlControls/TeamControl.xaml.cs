@@ -1,15 +1,18 @@
+using RALVONO.Mobile.Models.DbModels;
+using RALVONO.Mobile.ViewModels.ControlsViewModels;
+using RALVONO.Mobile.Views.CSPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace RALVONO.Mobile.Controls.XamlControls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class TeamControl : RALVONO.Mobile.Views.CSPages.BaseContentPage
+    public partial class TeamControl : BaseContentPage
     {
-		public TeamControl (RALVONO.Mobile.Models.DbModels.WOD wod)
+		public TeamControl (WOD wod)
 		{
 			InitializeComponent ();
-			BindingContext = new RALVONO.Mobile.ViewModels.ControlsViewModels.EventWodViewModel(Navigation, wod);
+			BindingContext = new EventWodViewModel(Navigation, wod);
 			
 			// The page is shown modally, so Close pops the modal stack rather than the navigation
 			// stack.
